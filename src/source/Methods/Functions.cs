@@ -26,8 +26,8 @@ namespace ZallaZo.Methods {
             if (!e.Cancelled) {
                 int[] nVerI = Methods.Local.getVersion(e.Result);
                 int[] cVerI = new int[3];
-                if (File.Exists(Form1.textBox1.Text + "\\version.txt")) {
-                    cVerI = Methods.Local.getVersion(File.ReadAllText(Form1.textBox1.Text + "\\version.txt"));
+                if (File.Exists(Form1.textBox1.Text + "/version.txt")) {
+                    cVerI = Methods.Local.getVersion(File.ReadAllText(Form1.textBox1.Text + "/version.txt"));
                 }
                 Form1.pictureBox1.Image = (Methods.Local.isNew(nVerI, cVerI)) ? Properties.Resources.red_circle_th : Properties.Resources.green_circle_th;
                 Form1.toolTip1.SetToolTip(Form1.pictureBox1, (Methods.Local.isNew(nVerI, cVerI)) ? "Update Found!" : "You Are Up To Date!");
@@ -81,7 +81,7 @@ namespace ZallaZo.Methods {
             System.Net.WebClient wClient = new WebClient();
             wClient.DownloadProgressChanged += Methods.Threading.dPC;
             wClient.DownloadFileCompleted += Methods.Threading.dPF;
-            wClient.DownloadFileAsync(new Uri(Form1.urlPackage), "temp\\package.zip");
+            wClient.DownloadFileAsync(new Uri(Form1.urlPackage), "temp/package.zip");
             wClient.Dispose();
         }
         public static void downloadFTP() {
@@ -89,7 +89,7 @@ namespace ZallaZo.Methods {
             wClient.DownloadProgressChanged += Methods.Threading.dPC;
             wClient.DownloadFileCompleted += Methods.Threading.dPF;
             wClient.Credentials = new NetworkCredential("FTP", "PASSWORD_PLACEHOLDER");
-            wClient.DownloadFileAsync(new Uri("ftp://203.0.113.10/package.zip"), "temp//package.zip");
+            wClient.DownloadFileAsync(new Uri(Form1.urlFTP), "temp//package.zip");
         }
         public static void update() {
             Form1.label2.Text = "Status: Checking For Updates";
@@ -119,15 +119,15 @@ namespace ZallaZo.Methods {
 
         public static void afterDL() {
             Form1.label2.Text = "Status: Unzipping";
-            Methods.Local.unzip("temp\\package.zip", "temp\\package");
-            if (!Directory.Exists("temp\\package")) return;
+            Methods.Local.unzip("temp/package.zip", "temp/package");
+            if (!Directory.Exists("temp/package")) return;
             Form1.label2.Text = "Status: Deleting Files";
-            Methods.Local.deleteFiles((Form1.dMain + "\\minecraft\\mods"), ".jar",".zip");
-            Methods.Local.deleteFiles((Form1.dMain + "\\minecraft\\coremods"), ".jar",".zip");
-            Methods.Local.deleteFiles((Form1.dMain + "\\instMods"), ".jar",".zip");
-            if (Directory.Exists(Form1.dMain + "\\minecraft\\config")) Directory.Delete(Form1.dMain + "\\minecraft\\config", true);
-            Methods.Local.deleteFiles((Form1.dMain+"\\minecraft"),".cfg",".prop");
-            string tmpDir = Directory.GetCurrentDirectory() + "\\temp\\package";
+            Methods.Local.deleteFiles((Form1.dMain + "/minecraft/mods"), ".jar",".zip");
+            Methods.Local.deleteFiles((Form1.dMain + "/minecraft/coremods"), ".jar",".zip");
+            Methods.Local.deleteFiles((Form1.dMain + "/instMods"), ".jar",".zip");
+            if (Directory.Exists(Form1.dMain + "/minecraft/config")) Directory.Delete(Form1.dMain + "/minecraft/config", true);
+            Methods.Local.deleteFiles((Form1.dMain+"/minecraft"),".cfg",".prop");
+            string tmpDir = Directory.GetCurrentDirectory() + "/temp/package";
             Form1.label2.Text = "Status: Adding Files";
             foreach (string dirPath in Directory.GetDirectories(tmpDir, "*", SearchOption.AllDirectories)) {
                 if (!Directory.Exists(dirPath.Replace(tmpDir,Form1.dMain))) Directory.CreateDirectory(dirPath.Replace(tmpDir, Form1.dMain));
@@ -151,7 +151,7 @@ namespace ZallaZo.Methods {
             wClient.Credentials = new NetworkCredential("FTP", "PASSWORD_PLACEHOLDER");
             wClient.DownloadProgressChanged += Methods.Threading.validateProgress;
             wClient.DownloadStringCompleted += Methods.Threading.validateFinished;
-            wClient.DownloadStringAsync(new Uri("http://login.minecraft.net/?user=" + Uri.EscapeDataString(username ?? "") + "&password=" + Uri.EscapeDataString(password ?? "") + "&version=1337"));
+            wClient.DownloadStringAsync(new Uri(Form1.urlLogin + "?user=" + Uri.EscapeDataString(username ?? "") + "&password=" + Uri.EscapeDataString(password ?? "") + "&version=1337"));
         }
     }
 
