@@ -89,6 +89,9 @@ public class Form1Tests
             Network.update();
             Assert.True(pump(() => Form1.toolTip1.GetToolTip(Form1.pictureBox1) == "You Are Up To Date!"));
             Assert.Equal("Status: Waiting", Form1.label2.Text);
+            Form1.urlVersion += ".missing";
+            Network.update();
+            Assert.True(pump(() => messageBox == "Count Not Retrieve Package"));
         }
     }
 
@@ -110,8 +113,10 @@ public class Form1Tests
         new Form1().Dispose();
         Assert.Contains("ftp=false", File.ReadAllLines("config.cfg"));
         new Config("config.cfg").setKey("instance", dir);
+        new Config("config.cfg").setKey("urlPackage", "http://203.0.113.10/get.php?file=package.zip");
         using (new Form1()) {
             Assert.Equal(dir, Form1.textBox1.Text);
+            Assert.Equal("http://203.0.113.10/get.php?file=package.zip", Form1.urlPackage);
             Assert.Equal("http://203.0.113.10/version.txt", Form1.urlVersion);
         }
     }
@@ -145,6 +150,12 @@ public class Form1Tests
             Form1.textBox1.Text = inst;
             Assert.Equal("Could Not Validate Your Account.", install("Steve", "emerald"));
             Assert.Equal("You Are Not WhiteListed.", install("Alex", "emerald"));
+            Form1.urlPackage = Form1.urlPackage.Replace("package", "missing");
+            Assert.Equal("Unable To Download ModPack.", install("Steve", "diamond"));
+            Form1.urlWhiteList += ".missing";
+            Assert.Equal("Could Not Grab WhiteList", install("Steve", "diamond"));
+            Form1.urlLogin = Form1.urlLogin.Replace("login", "missing");
+            Assert.Equal("Could Not Retrive Response From MC", install("Steve", "diamond"));
         }
         Assert.True(File.Exists(inst + "/minecraft/mods/old.jar"));
         Assert.True(File.Exists(inst + "/minecraft/options.cfg"));

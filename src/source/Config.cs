@@ -32,7 +32,7 @@ namespace ZallaZo
                 {
                     if (i.Contains("="))
                     {
-                        configs.Add(new RC_KV<string, string>(i.Split('=')[0], i.Split('=')[1]));
+                        configs.Add(new RC_KV<string, string>(i.Split(new char[] { '=' }, 2)[0], i.Split(new char[] { '=' }, 2)[1]));
                     }
                 }
             }

@@ -14,7 +14,7 @@ namespace ZallaZo.Methods {
             Form1.label2.Text = "Status: Downloading (" + e.ProgressPercentage + "%)";
         }
         public static void dPF(object sender, AsyncCompletedEventArgs e) {
-            if (e.Cancelled) {
+            if (e.Cancelled || e.Error != null) {
                 MessageBox.Show("Unable To Download ModPack.");
             } else
                 Tasks.afterDL();
@@ -23,7 +23,7 @@ namespace ZallaZo.Methods {
             Form1.progressBar1.Value = e.ProgressPercentage;
         }
         public static void updateFinished(object sender, DownloadStringCompletedEventArgs e){
-            if (!e.Cancelled) {
+            if (!e.Cancelled && e.Error == null) {
                 int[] nVerI = Methods.Local.getVersion(e.Result);
                 int[] cVerI = new int[3];
                 if (File.Exists(Form1.textBox1.Text + "/version.txt")) {
@@ -41,7 +41,7 @@ namespace ZallaZo.Methods {
         }
         public static void validateFinished(object sender, DownloadStringCompletedEventArgs e ) {
             Form1.label2.Text = "Status: Waiting";
-            if (!e.Cancelled) {
+            if (!e.Cancelled && e.Error == null) {
                 if (e.Result.Contains("Bad login")) {
                     MessageBox.Show("Could Not Validate Your Account.");
                 } else {
@@ -63,7 +63,7 @@ namespace ZallaZo.Methods {
 
         public static void whitelistFinished(object sender, DownloadStringCompletedEventArgs e ) {
             Form1.label2.Text = "Status: Waiting";
-            if (!e.Cancelled) {
+            if (!e.Cancelled && e.Error == null) {
                 if (!e.Result.Contains(Form1.user)) {
                     MessageBox.Show("You Are Not WhiteListed.");
                 } else 
