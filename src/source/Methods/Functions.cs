@@ -9,11 +9,11 @@ using Ionic.Zip;
 
 namespace ZallaZo.Methods {
     class Threading {
-        public static void dPC(object sender, DownloadProgressChangedEventArgs e) {
+        public static void downloadProgress(object sender, DownloadProgressChangedEventArgs e) {
             Form1.progressBar1.Value = e.ProgressPercentage;
             Form1.label2.Text = "Status: Downloading (" + e.ProgressPercentage + "%)";
         }
-        public static void dPF(object sender, AsyncCompletedEventArgs e) {
+        public static void downloadFinished(object sender, AsyncCompletedEventArgs e) {
             if (e.Cancelled || e.Error != null) {
                 MessageBox.Show("Unable To Download ModPack.");
             } else
@@ -79,15 +79,15 @@ namespace ZallaZo.Methods {
         
         public static void downloadPackage() {
             System.Net.WebClient wClient = new WebClient();
-            wClient.DownloadProgressChanged += Methods.Threading.dPC;
-            wClient.DownloadFileCompleted += Methods.Threading.dPF;
+            wClient.DownloadProgressChanged += Methods.Threading.downloadProgress;
+            wClient.DownloadFileCompleted += Methods.Threading.downloadFinished;
             wClient.DownloadFileAsync(new Uri(Form1.urlPackage), "temp/package.zip");
             wClient.Dispose();
         }
         public static void downloadFTP() {
             System.Net.WebClient wClient = new WebClient();
-            wClient.DownloadProgressChanged += Methods.Threading.dPC;
-            wClient.DownloadFileCompleted += Methods.Threading.dPF;
+            wClient.DownloadProgressChanged += Methods.Threading.downloadProgress;
+            wClient.DownloadFileCompleted += Methods.Threading.downloadFinished;
             wClient.Credentials = new NetworkCredential("FTP", "PASSWORD_PLACEHOLDER");
             wClient.DownloadFileAsync(new Uri(Form1.urlFTP), "temp//package.zip");
         }
