@@ -180,11 +180,11 @@ namespace ZallaZo.Methods {
             return iVer;
         }
 
-        public static void deleteFiles(String src, params String[] arg1) {
+        public static void deleteFiles(String src, params String[] extensions) {
             if (Directory.Exists(src)) {
                 foreach (String filePath in Directory.GetFiles(src)) {
-                    foreach (String address in arg1) {
-                        if (filePath.EndsWith(address)) File.Delete(filePath);
+                    foreach (String extension in extensions) {
+                        if (filePath.EndsWith(extension)) File.Delete(filePath);
                     }
                 }
             }
