@@ -89,7 +89,7 @@ namespace ZallaZo.Methods {
             wClient.DownloadProgressChanged += Methods.Threading.downloadProgress;
             wClient.DownloadFileCompleted += Methods.Threading.downloadFinished;
             wClient.Credentials = new NetworkCredential("FTP", "PASSWORD_PLACEHOLDER");
-            wClient.DownloadFileAsync(new Uri(Form1.urlFTP), "temp//package.zip");
+            wClient.DownloadFileAsync(new Uri(Form1.urlFTP), "temp/package.zip");
         }
         public static void update() {
             Form1.label2.Text = "Status: Checking For Updates";
