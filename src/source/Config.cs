@@ -8,7 +8,7 @@ namespace ZallaZo
     class Config
     {
         private string location;
-        private List<RC_KV<String, String>> configs = new List<RC_KV<String, String>>();
+        private List<KeyValue<String, String>> configs = new List<KeyValue<String, String>>();
         public Config(string location)
         {
             this.location = location;
@@ -32,7 +32,7 @@ namespace ZallaZo
                 {
                     if (i.Contains("="))
                     {
-                        configs.Add(new RC_KV<string, string>(i.Split(new char[] { '=' }, 2)[0], i.Split(new char[] { '=' }, 2)[1]));
+                        configs.Add(new KeyValue<string, string>(i.Split(new char[] { '=' }, 2)[0], i.Split(new char[] { '=' }, 2)[1]));
                     }
                 }
             }
@@ -43,7 +43,7 @@ namespace ZallaZo
         public void save()
         {
             StreamWriter SW = new StreamWriter(location);
-            foreach (RC_KV<String, String> i in configs)
+            foreach (KeyValue<String, String> i in configs)
             {
                 SW.WriteLine(i.getKey() + "=" + i.getValue());
             }
@@ -52,7 +52,7 @@ namespace ZallaZo
 
         public String getString(String Key)
         {
-            foreach (RC_KV<String, String> i in configs)
+            foreach (KeyValue<String, String> i in configs)
             {
                 if (i.isKey(Key))
                 {
@@ -66,12 +66,12 @@ namespace ZallaZo
         {
             if (!keyExists(key))
             {
-                configs.Add(new RC_KV<String, String>(key, value));
+                configs.Add(new KeyValue<String, String>(key, value));
                 save();
                 return;
             }
 
-            foreach (RC_KV<String, String> i in configs)
+            foreach (KeyValue<String, String> i in configs)
             {
                 if (i.isKey(key))
                 { i.setValue(value); }
@@ -82,7 +82,7 @@ namespace ZallaZo
         public Boolean keyExists(String key)
         {
             if (configs.Count == 0) return false;
-            foreach (RC_KV<String, String> i in configs)
+            foreach (KeyValue<String, String> i in configs)
             {
                 if (i.isKey(key))
                 {
@@ -93,12 +93,12 @@ namespace ZallaZo
         }
     }
 
-        class RC_KV<K,V>
+    class KeyValue<K,V>
     {
         private K key;
         private V value;
 
-        public RC_KV(K key, V value)
+        public KeyValue(K key, V value)
         {
             this.key = key;
             this.value = value;
